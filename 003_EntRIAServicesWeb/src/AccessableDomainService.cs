@@ -1,0 +1,66 @@
+using Entities;
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Data;
+using System.Data.Objects;
+using System.Linq;
+using System.ServiceModel.DomainServices.Hosting;
+using System.ServiceModel.DomainServices.Server;
+
+namespace EntRIAServices.Web
+{
+    [EnableClientAccess()]
+    public class AccessableDomainService : DomainService
+    {
+        private DBData _context = null;
+        protected string EntitySetName { get; private set; }
+
+        public AccessableDomainService(DBData dataContext)
+        {
+            _context = dataContext;
+            fFetchEntitySetName();
+        }
+
+        private void fFetchEntitySetName()
+        {
+            var EntityQuery = (_context.GetType().GetProperties()).Single(p => p.PropertyType.IsGenericType && typeof(IQueryable<>).MakeGenericType(typeof(Zip)).IsAssignableFrom(p.PropertyType));
+            this.EntitySetName = "DBData." + EntityQuery.Name;
+        }
+
+        [QueryAttribute(IsDefault = true)]
+        public IQueryable<Zip> GetDefault()
+        {
+            return _context.Zips.Where(x => x.City == "Irving");
+        }
+
+        public IQueryable<Zip> GetByCityName(string cityName)
+        {
+            return _context.Zips.Where(x => x.City == cityName);
+        }
+
+        [Update]
+        public virtual void SaveCommand(Zip oZipToSave)
+        {
+            Object oVal = null;
+            if (_context.TryGetObjectByKey(new System.Data.EntityKey(this.EntitySetName, "ZipCode", oZipToSave.ZipCode), out oVal) == true)
+                _context.ApplyCurrentValues(this.EntitySetName, oZipToSave);
+            else
+                _context.AddObject(this.EntitySetName, oZipToSave);
+            _context.SaveChanges();
+        }
+
+        [Insert]
+        public virtual void Add(Zip oNewZip)
+        {
+            _context.AddObject(this.EntitySetName, oNewZip);
+            _context.SaveChanges();
+        }
+
+        [Delete]
+        public virtual void Delete(Zip oZip)
+        {
+            _context.DeleteObject(oZip);
+            _context.SaveChanges();
+        }
+    }
+}
