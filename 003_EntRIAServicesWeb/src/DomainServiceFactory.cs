@@ -13,7 +13,7 @@ namespace EntRIAServices.Web
         {
             _defaultFactory = defaultFactory;
 
-            string fileString = @"metadata=C:\Users\DevUser\Documents\Visual Studio 2010\Projects\BasicDataViewer\BasicDataViewer\bin\DBData.csdl|C:\Users\DevUser\Documents\Visual Studio 2010\Projects\BasicDataViewer\BasicDataViewer\bin\DBData.ssdl|C:\Users\DevUser\Documents\Visual Studio 2010\Projects\BasicDataViewer\BasicDataViewer\bin\DBData.msl;provider=System.Data.SqlClient;provider connection string='Data Source=YOUR_PC_NAME\YOUR_SQL_SERVER_NAME;Initial Catalog=YOUR_DB;User ID=sa;Password=DB_PASSWORD;MultipleActiveResultSets=True'";
+            string fileString = DBData.ConnectionString;
 
             _dataContext = new DBData(fileString);
         }
