@@ -2,7 +2,7 @@ using Entities;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.ServiceModel.DomainServices.Hosting;
 using System.ServiceModel.DomainServices.Server;
@@ -42,7 +42,7 @@ namespace EntRIAServices.Web
         public virtual void SaveCommand(Zip oZipToSave)
         {
             Object oVal = null;
-            if (_context.TryGetObjectByKey(new System.Data.EntityKey(this.EntitySetName, "ZipCode", oZipToSave.ZipCode), out oVal) == true)
+            if (_context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZipToSave.ZipCode), out oVal) == true)
                 _context.ApplyCurrentValues(this.EntitySetName, oZipToSave);
             else
                 _context.AddObject(this.EntitySetName, oZipToSave);
@@ -59,7 +59,9 @@ namespace EntRIAServices.Web
         [Delete]
         public virtual void Delete(Zip oZip)
         {
-            _context.DeleteObject(oZip);
+            Object oVal = null;
+            _context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZip.ZipCode), out oVal);
+            _context.DeleteObject(oVal);
             _context.SaveChanges();
         }
     }

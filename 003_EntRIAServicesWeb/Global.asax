@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="EntRIAServices.Web.Global" Language="C#" %>
