@@ -132,9 +132,9 @@ namespace System.ServiceModel.DomainServices.Client
             if (!_supportedOperations.HasFlag(EntitySetOperations.Remove))
                 throw new NotSupportedException();
             Entities.Remove(entity);
-            if (entity.EntityState != EntityState.New)
-                Removed.Add(entity);
             entity.EntityState = entity.EntityState == EntityState.New ? EntityState.Detached : EntityState.Deleted;
+            if (entity.EntityState == EntityState.Deleted)
+                Removed.Add(entity);
         }
 
         /// <summary>A loaded entity whose identity the set holds merges into the one it has.</summary>
@@ -269,9 +269,10 @@ namespace System.ServiceModel.DomainServices.Client
                 Operation = e.EntityState == EntityState.New ? EntityOperationType.Insert
                     : e.EntityState == EntityState.Modified ? EntityOperationType.Update : EntityOperationType.Delete
             }).ToArray();
+            var serializer = Serializer(typeof(ChangeSetEntry[]));
             var body = new MemoryStream();
-            Serializer(typeof(ChangeSetEntry[])).WriteObject(body, changeSet);
-            var results = (ChangeSetEntry[])Serializer(typeof(ChangeSetEntry[])).ReadObject(_domainClient.Send("SubmitChanges", "", body.ToArray()));
+            serializer.WriteObject(body, changeSet);
+            var results = (ChangeSetEntry[])serializer.ReadObject(_domainClient.Send("SubmitChanges", "", body.ToArray()));
             foreach (var result in results)
             {
                 var entity = changes[result.Id];

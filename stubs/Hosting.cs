@@ -24,6 +24,7 @@ namespace System.ServiceModel.DomainServices.Hosting
     public static class DomainServiceHost
     {
         private static Dictionary<string, Type> _services;
+        private static Type[] _entityTypes;
 
         public static void Main(string[] args)
         {
@@ -52,6 +53,7 @@ namespace System.ServiceModel.DomainServices.Hosting
                 .SelectMany(a => a.GetTypes()).ToList();
             _services = types.Where(t => t.IsDefined(typeof(EnableClientAccessAttribute), false) && typeof(DomainService).IsAssignableFrom(t))
                 .ToDictionary(t => t.FullName.Replace('.', '-') + ".svc");
+            _entityTypes = _services.Values.SelectMany(t => t.GetMethods()).Where(DomainService.IsQuery).Select(m => m.ReturnType.GetGenericArguments()[0]).ToArray();
             var inherits = Regex.Match(File.ReadAllText(Path.Combine(domain.BaseDirectory, "Global.asax")), "Inherits=\"([^\"]+)\"").Groups[1].Value;
             var global = types.Single(t => t.FullName == inherits);
             global.GetMethod("Application_Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -67,15 +69,12 @@ namespace System.ServiceModel.DomainServices.Hosting
         {
             DomainService service = null;
             object result;
-            var knownTypes = new List<Type>();
             try
             {
                 var path = context.Request.Url.AbsolutePath.Split('/');
-                var serviceType = _services[path[1]];
-                knownTypes.AddRange(serviceType.GetMethods().Where(DomainService.IsQuery).Select(m => m.ReturnType.GetGenericArguments()[0]));
-                service = DomainService.Factory.CreateDomainService(serviceType, new DomainServiceContext());
+                service = DomainService.Factory.CreateDomainService(_services[path[1]], new DomainServiceContext());
                 result = context.Request.HttpMethod == "POST"
-                    ? (object)service.Submit((ChangeSetEntry[])Serializer(typeof(ChangeSetEntry[]), knownTypes).ReadObject(context.Request.InputStream))
+                    ? (object)service.Submit((ChangeSetEntry[])Serializer(typeof(ChangeSetEntry[])).ReadObject(context.Request.InputStream))
                     : service.Query(path[2], context.Request.QueryString);
             }
             catch (Exception e)
@@ -89,12 +88,12 @@ namespace System.ServiceModel.DomainServices.Hosting
                     DomainService.Factory.ReleaseDomainService(service);
             }
             using (var output = context.Response.OutputStream)
-                Serializer(result.GetType(), knownTypes).WriteObject(output, result);
+                Serializer(result.GetType()).WriteObject(output, result);
         }
 
-        private static DataContractSerializer Serializer(Type type, IEnumerable<Type> knownTypes)
+        private static DataContractSerializer Serializer(Type type)
         {
-            return new DataContractSerializer(type, knownTypes, int.MaxValue, false, false, null, new ProxyResolver());
+            return new DataContractSerializer(type, _entityTypes, int.MaxValue, false, false, null, new ProxyResolver());
         }
 
         /// <summary>Writes a proxy of an entity (a subclass made at run time) under its entity's contract.</summary>
