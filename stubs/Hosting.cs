@@ -40,6 +40,11 @@ namespace System.ServiceModel.DomainServices.Hosting
             var setup = new AppDomainSetup { ApplicationBase = root, PrivateBinPath = "bin", ConfigurationFile = Path.Combine(root, "Web.config") };
             var domain = AppDomain.CreateDomain(root, null, setup);
             domain.SetData("DataDirectory", dataDirectory);
+            // The paths an ASP.NET host gives the web app, so that the web configuration (which Entity Framework turns to
+            // once System.Web is loaded) reads the app's Web.config.
+            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            domain.SetData(".appPath", root + "/");
+            domain.SetData(".appVPath", "/");
             domain.SetData("port", port);
             domain.DoCallBack(Listen);
         }
