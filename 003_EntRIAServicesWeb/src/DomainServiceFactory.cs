@@ -7,7 +7,7 @@ namespace EntRIAServices.Web
     public class DomainServiceFactory : IDomainServiceFactory
     {
         private IDomainServiceFactory _defaultFactory;
-        private DBData _dataContext = null;
+        private string _connectionString = null;
 
         public DomainServiceFactory(IDomainServiceFactory defaultFactory)
         {
@@ -15,14 +15,14 @@ namespace EntRIAServices.Web
 
             string fileString = DBData.ConnectionString;
 
-            _dataContext = new DBData(fileString);
+            _connectionString = fileString;
         }
 
         public DomainService CreateDomainService(Type domainServiceType, DomainServiceContext context)
         {
             if (domainServiceType == typeof(AccessableDomainService))
             {
-                DomainService oNewService = (DomainService)Activator.CreateInstance(domainServiceType, _dataContext);
+                DomainService oNewService = (DomainService)Activator.CreateInstance(domainServiceType, new DBData(_connectionString));
                 oNewService.Initialize(context);
                 return oNewService;
             }

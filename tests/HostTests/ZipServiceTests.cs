@@ -106,5 +106,10 @@ public class ZipServiceTests
         var fault = Assert.Throws<DomainOperationException>(() => context.SubmitChanges());
         Assert.Contains("UNIQUE constraint failed: Zips.ZipCode", fault.Message);
         Assert.Single(LoadCity(service, "Dallas"));
+
+        var next = new AccessableDomainContext(service);
+        next.Zips.Add(new Zip { ZipCode = "75202", City = "Dallas", TaxRate = 0.0825m });
+        next.SubmitChanges();
+        Assert.Equal(2, LoadCity(service, "Dallas").Length);
     }
 }
