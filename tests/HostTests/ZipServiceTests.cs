@@ -20,12 +20,12 @@ public class ZipServiceTests
     private static Uri StartHost()
     {
         var dataDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
-        Process.Start("sqlite3", "\"" + Path.Combine(dataDirectory, "DBData.db") + "\" \".read '" + Path.Combine(Root, "001_Entities/DBData.sql") + "'\"").WaitForExit();
+        Process.Start("sqlite3", "\"" + Path.Combine(dataDirectory, "DBData.db") + "\" \".read '" + Path.Combine(Root, "Entities/DBData.sql") + "'\"").WaitForExit();
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        DomainServiceHost.Start(Path.Combine(Root, "003_EntRIAServicesWeb"), port, dataDirectory);
+        DomainServiceHost.Start(Path.Combine(Root, "EntRIAServices.Web"), port, dataDirectory);
         var service = new Uri("http://127.0.0.1:" + port + "/EntRIAServices-Web-AccessableDomainService.svc");
         var context = new AccessableDomainContext(service);
         foreach (var zip in new[] { "75038 Irving", "75039 Irving", "75201 Dallas", "75023 Plano", "75024 Plano", "75040 Garland" })
