@@ -18,16 +18,16 @@ namespace EntRIAServices.Web
         public AccessableDomainService(DBData dataContext)
         {
             _context = dataContext;
-            fFetchEntitySetName();
+            FetchEntitySetName();
         }
 
-        private void fFetchEntitySetName()
+        private void FetchEntitySetName()
         {
-            var EntityQuery = (_context.GetType().GetProperties()).Single(p => p.PropertyType.IsGenericType && typeof(IQueryable<>).MakeGenericType(typeof(Zip)).IsAssignableFrom(p.PropertyType));
-            this.EntitySetName = "DBData." + EntityQuery.Name;
+            var zipSetProperty = _context.GetType().GetProperties().Single(p => p.PropertyType.IsGenericType && typeof(IQueryable<Zip>).IsAssignableFrom(p.PropertyType));
+            this.EntitySetName = DBData.ContainerName + "." + zipSetProperty.Name;
         }
 
-        [QueryAttribute(IsDefault = true)]
+        [Query(IsDefault = true)]
         public IQueryable<Zip> GetDefault()
         {
             return _context.Zips.Where(x => x.City == "Irving");
@@ -41,8 +41,8 @@ namespace EntRIAServices.Web
         [Update]
         public virtual void SaveCommand(Zip oZipToSave)
         {
-            Object oVal = null;
-            if (_context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZipToSave.ZipCode), out oVal) == true)
+            Object oStoredZip = null;
+            if (_context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZipToSave.ZipCode), out oStoredZip))
                 _context.ApplyCurrentValues(this.EntitySetName, oZipToSave);
             else
                 _context.AddObject(this.EntitySetName, oZipToSave);
@@ -59,9 +59,9 @@ namespace EntRIAServices.Web
         [Delete]
         public virtual void Delete(Zip oZip)
         {
-            Object oVal = null;
-            _context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZip.ZipCode), out oVal);
-            _context.DeleteObject(oVal);
+            Object oStoredZip = null;
+            _context.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(this.EntitySetName, "ZipCode", oZip.ZipCode), out oStoredZip);
+            _context.DeleteObject(oStoredZip);
             _context.SaveChanges();
         }
     }
