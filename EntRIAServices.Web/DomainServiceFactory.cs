@@ -13,9 +13,7 @@ namespace EntRIAServices.Web
         {
             _defaultFactory = defaultFactory;
 
-            string fileString = DBData.ConnectionString;
-
-            _connectionString = fileString;
+            _connectionString = DBData.ConnectionString;
         }
 
         public DomainService CreateDomainService(Type domainServiceType, DomainServiceContext context)
