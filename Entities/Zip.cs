@@ -4,7 +4,7 @@ namespace Entities
 {
 	#region Metadata classes
 
-	internal class ZipBusinessLogic
+	internal class ZipMetadata
 	{
 		/// <summary>
 		/// Marks ZipCode as the entity key through the metadata class, keeping attributes off the
@@ -16,7 +16,7 @@ namespace Entities
 
 	#endregion
 
-	[MetadataType(typeof(ZipBusinessLogic))]
+	[MetadataType(typeof(ZipMetadata))]
 	public class Zip
 	{
 		public virtual string ZipCode { get; set; }
